@@ -92,7 +92,7 @@ namespace NPM2280V1310
             {
                 // Appuyer interrupteur "start"
                 // pour activer la mesure du tir
-                if (InpSwitch.Read()) mode = Modes.MesureTir;
+                if (mode == Modes.ReglageVitesse && InpSwitch.Read()) mode = Modes.MesureTir;
 
                 // ordonanceur activation des modes
                 switch (mode)
