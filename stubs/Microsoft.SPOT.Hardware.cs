@@ -69,7 +69,6 @@ namespace Microsoft.SPOT.Hardware
     {
         private readonly Cpu.PWMChannel channel;
         private double dutyCycle;
-        private bool started;
 
         public PWM(Cpu.PWMChannel channel, double frequency, double dutyCycle, bool invert)
         {
@@ -79,7 +78,6 @@ namespace Microsoft.SPOT.Hardware
 
         public void Start()
         {
-            started = true;
             Show();
         }
 
@@ -90,7 +88,7 @@ namespace Microsoft.SPOT.Hardware
             {
                 if (value == dutyCycle) return;
                 dutyCycle = value;
-                if (started) Show();
+                Show();
             }
         }
 
