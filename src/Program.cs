@@ -17,6 +17,8 @@ namespace NPM2280V1310
         // Compteurs d'impulsions
         static uint counter = 0;
         static uint counter_1 = 0;
+        // verrou partagé par le Timer et le gestionnaire d'interruptions
+        static readonly object counterLock = new object();
         // enumération des modes possibles
         enum Modes { ReglageVitesse, MesureTir, Transfert };
         // initialisation du mode par défaut
@@ -163,10 +165,13 @@ namespace NPM2280V1310
         // sauvegarder le compteur d'impulsions puis le remettre à zéro
         private static void SaveAndRazCounter(Object RazCount)
         {
-            // Copy before resetting, so counter_1 always holds the full count of the last 18 ms
-            // window and readers never see the partial running count.
-            counter_1 = counter;      // sauvegarder la valeur
-            counter = (uint)RazCount; // raz du compteur
+            // Copy and reset under the handler's lock, so no edge falls between the two and
+            // counter_1 always holds the full count of the last 18 ms window.
+            lock (counterLock)
+            {
+                counter_1 = counter;      // sauvegarder la valeur
+                counter = (uint)RazCount; // raz du compteur
+            }
         }
 
         // procédure pour compter les impulsions provenant du codeur
@@ -175,7 +180,7 @@ namespace NPM2280V1310
         {
             // Both A0 and A1 share this handler on both edges, so every edge on either pin adds
             // one to the same counter.
-            counter++;
+            lock (counterLock) counter++;
         }
 
     }
