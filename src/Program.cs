@@ -27,7 +27,7 @@ namespace NPM2280V1310
         public static void Main()
         {
             int dueMillis = 0;			// attende avant démarrage Timer en ms
-            int PeriodeMillis = 1000;	// Fréquence des PWM en Hz
+            int FrequenceHz = 1000;		// Fréquence des PWM en Hz
             int PAS=0;					// rapport cyclique initial des PWM
 
             double pasvitesse = 0.018;	// PAS du Timer en secondes
@@ -43,13 +43,13 @@ namespace NPM2280V1310
             AnalogInput anaCsgInput = new AnalogInput(Microsoft.SPOT.Hardware.Cpu.AnalogChannel.ANALOG_3);
 
             // Moteur 1 D11 (sortie PWM D11)
-            PWM pwmMot1 = new PWM(PWMChannels.PWM_PIN_D11, PeriodeMillis, PAS, false);
+            PWM pwmMot1 = new PWM(PWMChannels.PWM_PIN_D11, FrequenceHz, PAS, false);
 
             // Moteur 1 D13
             OutputPort OpMot1 = new OutputPort(Pins.GPIO_PIN_D13, false);
 
             // Moteur 2 D3 (sortie PWM D3)
-            PWM pwmMot2 = new PWM(PWMChannels.PWM_PIN_D3, PeriodeMillis, PAS, false);
+            PWM pwmMot2 = new PWM(PWMChannels.PWM_PIN_D3, FrequenceHz, PAS, false);
 
             // Moteur 2 D12
             OutputPort OpMot2 = new OutputPort(Pins.GPIO_PIN_D12, true);
